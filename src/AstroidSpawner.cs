@@ -40,9 +40,8 @@ public class AstroidSpawner : MonoBehaviour {
     private void Spawn()
     {
         currentSpawnDelay = SpawnDelay;
-        // The int overload of Random.Range excludes the maximum, so with the defaults 1 and 3 a
-        // wave has 1 or 2 asteroids and never 3.
-        int spawnCount = Random.Range(MinSpawnCount, MaxSpawnCount);
+        // The int overload of Random.Range excludes the maximum, hence the + 1.
+        int spawnCount = Random.Range(MinSpawnCount, MaxSpawnCount + 1);
         for (int i = 0; i < spawnCount; i++)
         {
             // Rotating up by random Euler angles gives a unit direction, so each asteroid spawns

@@ -37,9 +37,7 @@ public class PlayerPhysicsController : MonoBehaviour
         this._orbitCollider = OrbitObject.GetComponent<SphereCollider>();
         //Normalize to orbit radius
         Vector3 directionFromOrbit = (this.transform.position - OrbitObject.transform.position);
-        // This position ignores OrbitObject's own position, so it is only correct while the orbit
-        // centre is at the world origin.
-        this.transform.position = _orbitCollider.radius * directionFromOrbit.normalized;
+        this.transform.position = OrbitObject.transform.position + _orbitCollider.radius * directionFromOrbit.normalized;
 
         satControls = FindObjectsOfType<SatControl>();
 
