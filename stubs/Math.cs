@@ -1,5 +1,4 @@
-// A stand-in for Unity (UnityEngine): not the engine, only the members that src/ and the example
-// call. Vectors and rotations follow Unity's conventions, with System.Numerics doing the arithmetic.
+// A stand-in for Unity, not the engine: only what src/ and the example call. Vectors and rotations.
 using System;
 using System.Collections.Generic;
 using SN = System.Numerics;

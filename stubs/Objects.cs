@@ -1,5 +1,4 @@
-// A stand-in for Unity (UnityEngine): not the engine, only the members that src/ and the example
-// call. Objects, components and the transform hierarchy; Instantiate clones a whole hierarchy.
+// A stand-in for Unity, not the engine: only what src/ and the example call. Objects and components.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
-// A stand-in for Unity (UnityEngine): not the engine, only the members that src/ and the example
-// call. Bodies, sphere and mesh colliders, ray casts and sound that is only recorded.
+// A stand-in for Unity, not the engine: only what src/ and the example call. Bodies, colliders, sound.
 using System;
 using System.Collections.Generic;
 using System.Linq;

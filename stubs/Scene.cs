@@ -1,6 +1,4 @@
-// A stand-in for Unity (UnityEngine.SceneManagement): not the engine, only what src/ and the example
-// need. The scene holds the objects and runs a frame: Start, FixedUpdate, the physics step with its
-// contact messages, Update, then the frame's destroys.
+// A stand-in for Unity, not the engine: only what src/ and the example call. The scene and its frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -52,8 +50,8 @@ namespace UnityEngine.SceneManagement
                 ?.Invoke(b, arg == null ? null : new[] { arg });
         }
 
-        // Sphere pairs with a body on at least one side: a pair that starts to touch sends
-        // OnTriggerEnter where either is a trigger, else OnCollisionEnter; solid bodies stop at the surface.
+        // Sphere pairs with a body on either side: a pair that starts to touch sends OnTriggerEnter
+        // where either is a trigger, else OnCollisionEnter; solid bodies stop at the surface.
         void Contacts()
         {
             var now = new HashSet<(Collider, Collider)>();
