@@ -45,12 +45,12 @@ public class PlanetPopulator : MonoBehaviour
 				// be smaller than that radius to be hit from outside.
 				Vector3 vAdj = v * 10f;
 
-				Ray rr = new Ray(vAdj, -v);
+				Ray ray = new Ray(vAdj, -v);
 				RaycastHit hit;
 
 				// A tree is placed only where the ray lands on a triangle of the earth submesh,
 				// which keeps trees off water and other materials.
-				if(mc.Raycast(rr, out hit, 100f))
+				if(mc.Raycast(ray, out hit, 100f))
 				if(earthTriangleIndexes.Contains(hit.triangleIndex))
 				GameObject.Instantiate(prefab, Vector3.zero, qX, transform);
 			}
@@ -64,7 +64,7 @@ public class PlanetPopulator : MonoBehaviour
 		// indices identifies the triangle.
 		int[] uvTriangles = mesh.GetTriangles(earthMatIndex);
 
-		int tLenth = uvTriangles.Length;
+		int tLength = uvTriangles.Length;
 		int mLength = mesh.triangles.Length;
 
 		// Map all unique tri instances to an array index value
@@ -78,7 +78,7 @@ public class PlanetPopulator : MonoBehaviour
 		}
 
 		// Walk tri set and find matching array index value
-		for (var i = 0; i < tLenth; i+=3)
+		for (var i = 0; i < tLength; i+=3)
 		{
 			int aIndex;
 			if (dictionary.TryGetValue(createKey(uvTriangles[i], uvTriangles[i+1], uvTriangles[i+2]), out aIndex))
