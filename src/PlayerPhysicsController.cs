@@ -175,9 +175,9 @@ public class PlayerPhysicsController : MonoBehaviour
     {
         // Background static grows with the share of working shields, up to 0.07 when every shield
         // is up.
-        float percentActivateStats = (float)satControls.Count(x => x.Shield.activeSelf) / (float)satControls.Length;
+        float activeSatShare = (float)satControls.Count(x => x.Shield.activeSelf) / satControls.Length;
         float maxVolume = 0.07f;
-        float volume = maxVolume * percentActivateStats;
+        float volume = maxVolume * activeSatShare;
         audioSource3.volume = volume;
     }
 }
