@@ -59,11 +59,11 @@ public class OnHitExplode : MonoBehaviour
             audioSource.Play();
 
             ContactPoint contactPoint = collision.GetContact(0);
-            Vector3 res = Quaternion.Euler(90, 90, 0) * contactPoint.normal;
+            Vector3 rotatedNormal = Quaternion.Euler(90, 90, 0) * contactPoint.normal;
 
             // Points the crater's forward into the ground along the reversed contact normal, with
             // an up vector perpendicular to that normal.
-            GameObject.Instantiate(KraterPrefab,contactPoint.point,Quaternion.LookRotation(-1.0f * contactPoint.normal, Vector3.Cross(res, contactPoint.normal)));
+            GameObject.Instantiate(KraterPrefab,contactPoint.point,Quaternion.LookRotation(-1.0f * contactPoint.normal, Vector3.Cross(rotatedNormal, contactPoint.normal)));
         }
     }
 
