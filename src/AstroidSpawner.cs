@@ -52,8 +52,8 @@ public class AstroidSpawner : MonoBehaviour {
             spawned.transform.position = GravityObject.transform.position + direction * Distance;
             // The root's GravityController is included in this search, so the assignment after the
             // loop sets the same value again.
-            GravityController[] controller = spawned.GetComponentsInChildren<GravityController>();
-            foreach(GravityController c in controller)
+            GravityController[] controllers = spawned.GetComponentsInChildren<GravityController>();
+            foreach(GravityController c in controllers)
             {
                 c.GravityObject = GravityObject;
             }
