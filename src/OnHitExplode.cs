@@ -35,7 +35,7 @@ public class OnHitExplode : MonoBehaviour
 
     void OnCollisionEnter(Collision collision)
     {
-        if (collision.gameObject.tag == "GravitySource")
+        if (collision.gameObject.tag == "GravitySource" && !this.destroyObject)
         {
             // Throws if RandomRotate is missing, which also stops the crater and score steps
             // below.
@@ -49,8 +49,6 @@ public class OnHitExplode : MonoBehaviour
             // The asteroid is kept for DestroyAfter seconds so its broken pieces and sound can
             // play out.
             this.destroyObject = true;
-            // Each time OnCollisionEnter reports a hit with the planet, another point is taken
-            // away.
             scoreCounter.UpdateScore(-1);
 
             int randomIndex = Random.Range(0, shoot.Length);

@@ -132,7 +132,13 @@ public class GameTests
         Transform crater = Object.FindObjectsOfType<Transform>().Single(t => t.gameObject.name == "Krater");
         Assert.Equal(0, Vector3.Distance(crater.position, new Vector3(0, 2, 0)), 3);
         Assert.Equal(-1, crater.forward.y, 3);
-        Run(140);
+        // Lifted off, it falls back within DestroyAfter and takes nothing more.
+        asteroid.transform.position = new Vector3(0, 2.3f, 0);
+        Run(40);
+        Assert.Equal("-1", Score);
+        Assert.Single(AudioSource.played);
+        Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.gameObject.name == "Krater");
+        Run(100);
         Assert.True(InScene(asteroid));
         Run(10);
         Assert.False(InScene(asteroid));
