@@ -40,13 +40,11 @@ public class GravityController : MonoBehaviour
     {
         float distance = Vector3.Distance(this._rigidBody.transform.position, gravityObject.transform.position);
         Vector3 directionVector = Vector3.Normalize(_rigidBody.transform.position - gravityObject.transform.position);
-        // Pull falls off as 1/distance, not 1/distance², and is scaled by mass. For example, at
-        // distance 4 with mass 2 the acceleration is 0.5. A body sitting exactly on the source
+        // Pull falls off as 1/distance, not 1/distance², whatever the mass. For example, at
+        // distance 4 the acceleration is 0.25. A body sitting exactly on the source
         // divides by zero.
-        Vector3 force = -1.0f * directionVector * (1.0f / distance) * _rigidBody.mass;
+        Vector3 force = -1.0f * directionVector * (1.0f / distance);
 
-        // With ForceMode.Acceleration mass is already ignored, so the mass factor above makes
-        // heavier bodies fall faster.
         _rigidBody.AddForce(force, ForceMode.Acceleration);
     }
 
