@@ -16,7 +16,7 @@ public class RandomRotate : MonoBehaviour {
 
     public void Update()
     {
-        // Torque keeps being added every frame, so the spin builds up unless something damps it.
-        body.AddRelativeTorque(RandomRotation * Time.deltaTime, ForceMode.Impulse);
+        // Spins at RandomRotation about the body's own axes, at the same rate every frame.
+        body.angularVelocity = body.rotation * RandomRotation;
     }
 }

@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public float mass = 1;
-        internal Vector3 angularVelocity;
+        public Vector3 angularVelocity;
         Vector3? moveTo;
         Quaternion? turnTo;
 
@@ -19,14 +19,12 @@ namespace UnityEngine
         public Quaternion rotation => transform.rotation;
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => velocity += Change(force, mode);
-        public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => angularVelocity += Change(rotation * torque, mode);
         public void MovePosition(Vector3 position) => moveTo = position;
         public void MoveRotation(Quaternion rot) => turnTo = rot;
 
         Vector3 Change(Vector3 f, ForceMode mode) =>
             mode == ForceMode.Force ? f * (Time.fixedDeltaTime / mass)
             : mode == ForceMode.Acceleration ? f * Time.fixedDeltaTime
-            : mode == ForceMode.Impulse ? f * (1 / mass)
             : f;
 
         // One physics step: moves and turns the body by its velocities.

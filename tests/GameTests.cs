@@ -257,13 +257,14 @@ public class GameTests
     }
 
     [Fact]
-    public void RandomRotateSpinsItsAsteroidFasterAndFaster()
+    public void RandomRotateSpinsItsAsteroidAtASteadyRate()
     {
         GameObject asteroid = Drop(new Vector3(0, 0, 7));
         Run(2);
         float early = Turn(asteroid.transform);
         Run(30);
-        Assert.True(Turn(asteroid.transform) > 5 * early);
+        Assert.True(early > 0);
+        Assert.Equal(early, Turn(asteroid.transform), 3);
     }
 
     [Fact]
