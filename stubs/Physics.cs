@@ -10,7 +10,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public float mass = 1;
         public Vector3 angularVelocity;
         Vector3? moveTo;
         Quaternion? turnTo;
@@ -22,10 +21,8 @@ namespace UnityEngine
         public void MovePosition(Vector3 position) => moveTo = position;
         public void MoveRotation(Quaternion rot) => turnTo = rot;
 
-        Vector3 Change(Vector3 f, ForceMode mode) =>
-            mode == ForceMode.Force ? f * (Time.fixedDeltaTime / mass)
-            : mode == ForceMode.Acceleration ? f * Time.fixedDeltaTime
-            : f;
+        // Bodies have mass 1, so Force and Acceleration are alike.
+        Vector3 Change(Vector3 f, ForceMode mode) => mode == ForceMode.VelocityChange ? f : f * Time.fixedDeltaTime;
 
         // One physics step: moves and turns the body by its velocities.
         internal void Step(float dt)
